@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// ref:
+/// http://wiki.unity3d.com/index.php/MiniJSON
+/// </summary>
+public static class MiniJsonExtensions
+{
+	public static string toJson( this Hashtable obj )
+	{
+		return MiniJSON.jsonEncode( obj );
+	}
+
+	public static string toJson( this Dictionary<string, string> obj )
+	{
+		return MiniJSON.jsonEncode( obj );
+	}
+
+	public static ArrayList arrayListFromJson( this string json )
+	{
+		// The `as` cast yields null when the decoded root is not a JSON array.
+		return MiniJSON.jsonDecode( json ) as ArrayList;
+	}
+
+	public static Hashtable hashtableFromJson( this string json )
+	{
+		// The `as` cast yields null when the decoded root is not a JSON object.
+		return MiniJSON.jsonDecode( json ) as Hashtable;
+	}
+}
