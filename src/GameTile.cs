@@ -81,6 +81,7 @@ public class GameTile : MonoBehaviour
     {
         UISprite background = getBackground();
         background.spriteName = "btn_tile_" + boardValue.ToString();
+        getNumberLabel().text = Utils.Fibonacci(boardValue + 1).ToString();
     }
 
     public void show()

@@ -171,14 +171,15 @@ public class MenuManager : MonoBehaviour {
 				Utils.SetStatus (homePanel, true, iTween.Hash ("childName", "GameService"));
 			}
 		} else {
-			Utils.SetStatus (homePanel, false, iTween.Hash ("childName", "GameService"));
-			
 			// Without Google Play Games, every object tagged LeaderBoard is removed so no button
-			// can call the Social UI.
+			// can call the Social UI. Only active objects are found by tag, so this runs before
+			// GameService is hidden.
 			GameObject[] leaderBoards = GameObject.FindGameObjectsWithTag ("LeaderBoard");
 			foreach (GameObject leaderBoard in leaderBoards) {
 				Destroy (leaderBoard);
 			}
+			
+			Utils.SetStatus (homePanel, false, iTween.Hash ("childName", "GameService"));
 		}
 		
 		refreshFacebookStatus ();

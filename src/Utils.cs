@@ -129,7 +129,7 @@ public static class Utils
 	}
 	
 	// To enable or disable the specified game object.
-	public static void SetStatus( GameObject target, bool status, Hashtable args = null )
+	public static void SetStatus( GameObject target, bool status = true, Hashtable args = null )
 	{
 		args = CleanArgs( args );
 		
