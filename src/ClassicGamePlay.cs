@@ -100,32 +100,33 @@ public class ClassicGamePlay : BaseGamePlay
                     continue;
                 }
 
-                int last = free > 0 ? cells[free - 1] : -1;
+                // The tile merges into the last placed tile, or else takes the next free cell.
+                int to = free > 0 ? cells[free - 1] : -1;
 
-                if (last >= 0 && !merged[last] && canMerge(boards[last], level))
+                if (to >= 0 && !merged[to] && canMerge(boards[to], level))
                 {
-                    boards[last] = Mathf.Max(boards[last], level) + 1;
-                    merged[last] = true;
+                    boards[to] = Mathf.Max(boards[to], level) + 1;
+                    merged[to] = true;
 
-                    gained += Utils.Fibonacci(boards[last] + 1);
+                    gained += Utils.Fibonacci(boards[to] + 1);
                     mergeCount++;
-                    isWin = isWin || boards[last] == winLevel;
+                    isWin = isWin || boards[to] == winLevel;
                 }
                 else
                 {
-                    last = cells[free++];
+                    to = cells[free++];
 
-                    if (last == from)
+                    if (to == from)
                     {
                         continue;
                     }
 
-                    boards[last] = level;
+                    boards[to] = level;
                 }
 
                 boards[from] = 0;
-                target[from] = last;
-                changed[last] = true;
+                target[from] = to;
+                changed[to] = true;
                 isMoved = true;
             }
         }

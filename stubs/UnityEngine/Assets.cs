@@ -4,7 +4,6 @@
 // environment variable PLAYERPREFS_FILE) and audio (a device: it prints what starts and stops).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -139,10 +138,8 @@ namespace UnityEngine
 		}
 
 		public static int GetInt (string key, int defaultValue = 0) { string v = Get (key); return v == null ? defaultValue : int.Parse (v); }
-		public static float GetFloat (string key, float defaultValue = 0) { string v = Get (key); return v == null ? defaultValue : float.Parse (v, CultureInfo.InvariantCulture); }
 		public static string GetString (string key, string defaultValue = "") { return Get (key) ?? defaultValue; }
 		public static void SetInt (string key, int value) { Set (key, value.ToString ()); }
-		public static void SetFloat (string key, float value) { Set (key, value.ToString (CultureInfo.InvariantCulture)); }
 		public static void SetString (string key, string value) { Set (key, value); }
 		public static bool HasKey (string key) { return Get (key) != null; }
 

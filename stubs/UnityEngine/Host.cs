@@ -136,7 +136,7 @@ namespace UnityEngine
 	}
 
 	public enum KeyCode { Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
-	public enum TouchPhase { Began, Moved, Stationary, Ended }
+	public enum TouchPhase { Began, Moved, Ended }
 	public enum RuntimePlatform { LinuxPlayer, AndroidPlayer, IPhonePlayer }
 
 	public struct Touch

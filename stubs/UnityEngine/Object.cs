@@ -145,7 +145,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 		public Transform transform { get { return gameObject.transform; } }
 		public T GetComponent<T> () where T : Component { return gameObject.GetComponent<T> (); }
-		public void SendMessage (string method, object value = null) { gameObject.SendMessage (method, value); }
 	}
 
 	public class Behaviour : Component
@@ -156,7 +155,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public void StartCoroutine (IEnumerator routine) { Host.Start (this, routine, false); }
-		public void StopAllCoroutines () { Host.routines.RemoveAll (r => r.owner == this); }
 		public void Invoke (string method, float time) { Host.Start (this, Later (method, time), true); }
 
 		IEnumerator Later (string method, float time)
