@@ -7,12 +7,10 @@ public abstract class BaseGamePlay
     public enum MoveDirection { up, down, left, right };
 
     protected GameManager gameManager;
-    protected GameInfo gameInfo;
 
-    protected BaseGamePlay(GameManager manager, GameInfo info)
+    protected BaseGamePlay(GameManager manager)
     {
         gameManager = manager;
-        gameInfo = info;
     }
 
     public abstract void buildGameHeader();

@@ -17,7 +17,7 @@ public class ClassicGamePlay : BaseGamePlay
 
     GameTile[] tiles = new GameTile[16];
 
-    public ClassicGamePlay(GameManager manager, GameInfo info) : base(manager, info)
+    public ClassicGamePlay(GameManager manager, GameInfo info) : base(manager)
     {
         boards = info.boards;
         score = info.score;
