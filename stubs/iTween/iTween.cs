@@ -36,6 +36,8 @@ public class iTween : MonoBehaviour
 
 	static void Launch (GameObject target, string kind, Hashtable args)
 	{
+		// Tweens of destroyed objects never finish, so they are dropped here.
+		running.RemoveAll (t => !t);
 		foreach (iTween old in running.ToArray ()) if (old.gameObject == target && old.kind == kind) old.Stop ();
 		iTween tween = target.AddComponent<iTween> ();
 		tween.kind = kind;
