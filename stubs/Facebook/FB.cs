@@ -68,9 +68,11 @@ public static class FB
 			text = Scores ();
 		} else if (method == HttpMethod.POST && path == "me/scores") {
 			foreach (Hashtable u in users) if (u ["id"].ToString () == UserId) u ["score"] = double.Parse (form ["score"].ToString ());
+			Debug.Log ("[facebook] score stored for " + UserId + ": " + form ["score"]);
 			text = "true";
 		} else if (method == HttpMethod.POST && path == "me/photos") {
 			photos.Add (form);
+			Debug.Log ("[facebook] photo posted (" + ((byte[])form ["source"]).Length + " bytes): " + form ["message"]);
 			text = "{\"id\":\"" + photos.Count + "\"}";
 		}
 		Answer (callback, text, text == null ? "(#803) cannot answer " + method + " " + query : null);
