@@ -171,6 +171,11 @@ public class FacebookManager : MonoBehaviour
                 scoreManager.setFacebookScore(score);
                 publishScore(scoreManager.currentScore);
 
+                // The later ids are kept too, so inviteFriend gets no empty slots if the new fetch fails.
+                for (int i = validPositionNum + 1; i < dataArr.Length; i++) {
+                    gameFBIDs[i] = ((Hashtable)((Hashtable)dataArr[i])["user"])["id"].ToString();
+                }
+
                 return;
             }
 
@@ -307,10 +312,9 @@ public class FacebookManager : MonoBehaviour
             return;
         }
 
-        menuManager.showHomeLoading();
-
         // Only a screenshot taken earlier by saveScreenshot is posted.
         if(screenshot != null) {
+            menuManager.showHomeLoading();
         	WWWForm formData = new WWWForm();
 
         	formData.AddBinaryData("source", screenshot, "2048ScoreResult.png");
@@ -326,7 +330,7 @@ public class FacebookManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The delay lets the end-of-game screen settle. The ad is shown only for the frame that is
+    /// The delay lets the end-of-game screen settle. The ad is hidden only for the frame that is
     /// captured.
     /// </summary>
     IEnumerator takeScreenshot(float waitTime = 0f)
@@ -334,6 +338,9 @@ public class FacebookManager : MonoBehaviour
         yield return new WaitForSeconds(waitTime);
 
         menuManager.showScreenshotAd();
+
+        // The capture reads the frame once it is drawn, with the ad change in it.
+        yield return new WaitForEndOfFrame();
 
         int width = Screen.width;
         int height = Screen.height;
@@ -343,6 +350,7 @@ public class FacebookManager : MonoBehaviour
         tex.Apply();
 
         screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         menuManager.hideScreenshotAd();
     }

@@ -499,7 +499,7 @@ public class MenuManager : MonoBehaviour {
 	}
 	
 	public void hideScreenshotAd () {
-		if (admobPlugin.IsVisible () == false) {
+		if (admobPlugin.IsVisible ()) {
 			return;
 		}
 		admobPlugin.Show ();

@@ -26,8 +26,12 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		// Nothing is rendered here, so the pixels stay black.
-		public void ReadPixels (Rect source, int x, int y) { }
+		// Nothing is rendered here, so the pixels stay black. As in Unity, the screen can be read only
+		// once the frame is drawn (after a WaitForEndOfFrame).
+		public void ReadPixels (Rect source, int x, int y)
+		{
+			if (!Host.drawing) Console.WriteLine ("Error: ReadPixels was called before the frame was drawn");
+		}
 		public void Apply () { }
 
 		public byte[] EncodeToPNG ()

@@ -21,6 +21,7 @@ namespace UnityEngine
 		internal static List<Routine> routines = new List<Routine> ();
 		static Dictionary<Type, MethodInfo[]> methods = new Dictionary<Type, MethodInfo[]> ();
 		static bool playing;
+		internal static bool drawing;
 
 		// A new scene: every object and running routine of the last one is dropped.
 		public static void Reset ()
@@ -37,7 +38,8 @@ namespace UnityEngine
 		}
 
 		// Runs one frame: Awake for a scene not yet started, Start before a component's first Update,
-		// Update, then coroutines and Invoke calls that are due. The frame's input is cleared after it.
+		// Update, then coroutines and Invoke calls that are due, then those waiting for the frame's end.
+		// The frame's input is cleared after it.
 		public static void Frame (float seconds)
 		{
 			if (!playing) {
@@ -62,6 +64,10 @@ namespace UnityEngine
 				if (!r.owner || (!r.keepsWhenInactive && !r.owner.gameObject.activeInHierarchy)) routines.Remove (r);
 				else if (r.frame < Time.frameCount && Due (r.body.Current)) Step (r);
 			}
+			// The frame counts as drawn now: routines waiting for its end resume, and ReadPixels can read it.
+			drawing = true;
+			foreach (Routine r in routines.ToArray ()) if (r.body.Current is WaitForEndOfFrame) Step (r);
+			drawing = false;
 			Input.Clear ();
 		}
 
@@ -77,6 +83,7 @@ namespace UnityEngine
 		{
 			if (wait is WaitForSeconds) return Time.time + 0.0001f >= ((WaitForSeconds)wait).until;
 			if (wait is WWW) return ((WWW)wait).isDone;
+			if (wait is WaitForEndOfFrame) return false;
 			return true;
 		}
 
@@ -128,6 +135,8 @@ namespace UnityEngine
 		internal float until;
 		public WaitForSeconds (float seconds) { until = Time.time + seconds; }
 	}
+
+	public class WaitForEndOfFrame { }
 
 	public static class Time
 	{

@@ -22,9 +22,9 @@ namespace UnityEngine
 		{
 			GameObject go = o as GameObject;
 			if (go == null) {
-				Component c = (Component)o;
-				c.gameObject.components.Remove (c);
-				c.destroyed = true;
+				Component c = o as Component;
+				if (c != null) c.gameObject.components.Remove (c);
+				o.destroyed = true;
 				return;
 			}
 			go.transform.parent = null;
