@@ -152,18 +152,18 @@ public class GameTile : MonoBehaviour
         status = TileStatus.moving;
         Vector3 pos = getPosition(boardIndex);
 
-        Hashtable _iTween = iTween.Hash(new object[] { "x", pos.x, "y", pos.y, "time", 0.2f, "islocal", true, "easeType", "linear" });
+        Hashtable tweenArgs = iTween.Hash(new object[] { "x", pos.x, "y", pos.y, "time", 0.2f, "islocal", true, "easeType", "linear" });
 
         if (ignoreUpdate)
         {
-            iTween.MoveTo(gameObject, _iTween);
+            iTween.MoveTo(gameObject, tweenArgs);
         }
         else
         {
-            _iTween.Add("oncomplete", "updateTile");
-            _iTween.Add("oncompletetarget", gameObject);
+            tweenArgs.Add("oncomplete", "updateTile");
+            tweenArgs.Add("oncompletetarget", gameObject);
 
-            iTween.MoveTo(gameObject, _iTween);
+            iTween.MoveTo(gameObject, tweenArgs);
         }
     }
 

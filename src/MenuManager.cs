@@ -207,15 +207,15 @@ public class MenuManager : MonoBehaviour {
 			NGUITools.SetActive (confirmPanel, true);
 		}
 		
-		Vector2 touchPosition3;
+		Vector2 touchPosition;
 		bool isTouched = false;
 		
 		// Unity reports the first touch as mouse button 0, so this single check covers taps too.
 		isTouched = Input.GetMouseButtonDown (0);
-		touchPosition3 = Input.mousePosition;
+		touchPosition = Input.mousePosition;
 			
 		if (isTouched) {
-			Ray ray = Camera.main.ScreenPointToRay (touchPosition3);
+			Ray ray = Camera.main.ScreenPointToRay (touchPosition);
 			RaycastHit[] hits = Physics.RaycastAll (ray);
 			// Every collider along the ray is handled, so overlapping buttons would each run their
 			// action on one tap.
@@ -545,16 +545,16 @@ public class MenuManager : MonoBehaviour {
 		soundOnOff = status;
 		settingScript.setSound (status);
 		
-		GameObject sotingSoundIcon = homePanel.transform.FindChild ("HomeSetting").gameObject;
+		GameObject homeSoundIcon = homePanel.transform.FindChild ("HomeSetting").gameObject;
 		GameObject ingameSoundIcon = levelDialogPanel.transform.FindChild ("Setting").gameObject;
 		
 		if (soundOnOff) {
-			Utils.SetSprite (sotingSoundIcon, "icon_sound_on", iTween.Hash ("childName", "SoundButton"));
+			Utils.SetSprite (homeSoundIcon, "icon_sound_on", iTween.Hash ("childName", "SoundButton"));
 			Utils.SetSprite (ingameSoundIcon, "icon_sound_on", iTween.Hash ("childName", "SoundButton"));
 			
 			soundScript.ResumeSound ();
 		} else {
-			Utils.SetSprite (sotingSoundIcon, "icon_sound_off", iTween.Hash ("childName", "SoundButton"));
+			Utils.SetSprite (homeSoundIcon, "icon_sound_off", iTween.Hash ("childName", "SoundButton"));
 			Utils.SetSprite (ingameSoundIcon, "icon_sound_off", iTween.Hash ("childName", "SoundButton"));
 			
 			soundScript.StopSound ();
@@ -569,16 +569,16 @@ public class MenuManager : MonoBehaviour {
 		musicOnOff = status;
 		settingScript.setMusic (status);
 		
-		GameObject sotingSoundIcon = homePanel.transform.FindChild ("HomeSetting").gameObject;
+		GameObject homeSoundIcon = homePanel.transform.FindChild ("HomeSetting").gameObject;
 		GameObject ingameSoundIcon = levelDialogPanel.transform.FindChild ("Setting").gameObject;
 		
 		if (musicOnOff) {
-			Utils.SetSprite (sotingSoundIcon, "icon_music_on", iTween.Hash ("childName", "MusicButton"));
+			Utils.SetSprite (homeSoundIcon, "icon_music_on", iTween.Hash ("childName", "MusicButton"));
 			Utils.SetSprite (ingameSoundIcon, "icon_music_on", iTween.Hash ("childName", "MusicButton"));
 			
 			soundScript.ResumeMusic ();
 		} else {
-			Utils.SetSprite (sotingSoundIcon, "icon_music_off", iTween.Hash ("childName", "MusicButton"));
+			Utils.SetSprite (homeSoundIcon, "icon_music_off", iTween.Hash ("childName", "MusicButton"));
 			Utils.SetSprite (ingameSoundIcon, "icon_music_off", iTween.Hash ("childName", "MusicButton"));
 			
 			soundScript.StopMusic ();
