@@ -102,19 +102,19 @@ public class MenuManager : MonoBehaviour {
 			UIRoot rootScript = root.GetComponent<UIRoot> ();
 			rootScript.manualHeight = Mathf.CeilToInt (640f * height / width);
 			actualScreenHeight = rootScript.manualHeight;
-			ratioHeight = (float)Screen.height * 1f / (float)Screen.width * 1f / 1.5f;
+			ratioHeight = height / width / 1.5f;
 			
 			Transform homeSetting = homePanel.transform.FindChild ("HomeSetting");
-			homeSetting.transform.localPosition = new Vector3((float)(actualScreenWidth / 2), (float)(actualScreenHeight / 2));
+			homeSetting.transform.localPosition = new Vector3(actualScreenWidth / 2, actualScreenHeight / 2);
 			
 			Transform howToTitle = howToPlayPanel.transform.FindChild ("TopTitle");
-			howToTitle.transform.localPosition = new Vector3((float)(actualScreenWidth / 2), (float)(actualScreenHeight / 2));
+			howToTitle.transform.localPosition = new Vector3(actualScreenWidth / 2, actualScreenHeight / 2);
 			
 			Transform howToBack = howToPlayPanel.transform.FindChild ("TopLeftButton");
-			howToBack.transform.localPosition = new Vector3((float)(actualScreenWidth / 2), (float)(actualScreenHeight / 2));
+			howToBack.transform.localPosition = new Vector3(actualScreenWidth / 2, actualScreenHeight / 2);
 			
 			Transform gameService = homePanel.transform.FindChild ("GameService");
-			gameService.transform.localPosition = new Vector3((float)(actualScreenWidth / 2), 0);
+			gameService.transform.localPosition = new Vector3(actualScreenWidth / 2, 0);
 		}   
 
 		// Wider screens keep height 960 and grow the logical width. Example: 768x1024 gives
@@ -122,7 +122,7 @@ public class MenuManager : MonoBehaviour {
 		// are stretched only horizontally by that ratio.
 		if (height / width < 1.5f ) {
 			actualScreenWidth = Mathf.CeilToInt (960f * width / height);
-			ratioWidth = (float)Screen.width * 1f / (float)Screen.height * 1f / 0.6666667f;
+			ratioWidth = width / height / 0.6666667f;
 			Transform gameHeader = gamePanel.transform.FindChild ("GameHeader");
 			gameHeader.transform.localScale = new Vector3 (ratioWidth, 1);
 			
@@ -207,12 +207,9 @@ public class MenuManager : MonoBehaviour {
 			NGUITools.SetActive (confirmPanel, true);
 		}
 		
-		Vector2 touchPosition;
-		bool isTouched = false;
-		
 		// Unity reports the first touch as mouse button 0, so this single check covers taps too.
-		isTouched = Input.GetMouseButtonDown (0);
-		touchPosition = Input.mousePosition;
+		bool isTouched = Input.GetMouseButtonDown (0);
+		Vector2 touchPosition = Input.mousePosition;
 			
 		if (isTouched) {
 			Ray ray = Camera.main.ScreenPointToRay (touchPosition);
@@ -431,12 +428,12 @@ public class MenuManager : MonoBehaviour {
 			// greyed out and its collider is off.
 			Utils.SetSprite (continueButton, "btn_yellow_large", iTween.Hash ("childName", "Background"));
 			UILabel continueLabel = continueButton.transform.FindChild ("Label").gameObject.GetComponent<UILabel>();
-			continueLabel.effectColor = new Color32((byte)137, (byte)64, (byte)0, (byte)255);
+			continueLabel.effectColor = new Color32(137, 64, 0, 255);
 			Utils.SetColliderStatus (continueButton, true);
 		} else {
 			Utils.SetSprite (continueButton, "btn_black_large", iTween.Hash ("childName", "Background"));
 			UILabel continueLabel = continueButton.transform.FindChild ("Label").gameObject.GetComponent<UILabel>();
-			continueLabel.effectColor = new Color32((byte)39, (byte)39, (byte)39, (byte)255);
+			continueLabel.effectColor = new Color32(39, 39, 39, 255);
 			Utils.SetColliderStatus (continueButton, false);
 		}
 	}

@@ -253,8 +253,7 @@ public static class Utils
 			
 			if( pair.Value.GetType() == typeof( double ) )
 			{
-				double doubleVal = (double)pair.Value;
-				float floatVal = (float)doubleVal;
+				float floatVal = (float)(double)pair.Value;
 				
 				args[pair.Key] = floatVal;	
 			}
